@@ -131,8 +131,8 @@ namespace SpaceGame
 
         private void MainShip_ShipRemoved(object sender, EventArgs e)
         {
-            // This adds the handler again rather than removing it.
-            this.MainShip.ShipRemoved += new EventHandler<EventArgs>(this.MainShip_ShipRemoved);
+            // Lets go of the removed ship; a new game subscribes to its new ship.
+            this.MainShip.ShipRemoved -= new EventHandler<EventArgs>(this.MainShip_ShipRemoved);
 
             this.GameOverScreen.Visibility = Visibility.Visible;
         }

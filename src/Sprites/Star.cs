@@ -10,7 +10,6 @@ using System.IO.IsolatedStorage;
 
 namespace SpaceGame.Sprites
 {
-    public enum StarMovement { TopToBottom, RightToLeft, ThreeDee }
     public class Star : Sprite
     {
         /// <summary>

@@ -33,6 +33,8 @@ namespace SpaceGame.Sprites
 
             // Starts in the warp-in state; the ship does not fire while Building.
             this.DrawState = SpriteDrawState.Building;
+            // Stands still and takes no hits until the jump in is over.
+            this.Interaction = SpriteInteractionState.Ignore;
 
             // Will be shooting once the jump in is over.
 
