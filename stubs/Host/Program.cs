@@ -168,7 +168,8 @@ namespace Host
 
                 if (element is Canvas canvas)
                 {
-                    Console.WriteLine("  holds " + string.Join(", ", canvas.Children.GroupBy(c => c.GetType().Name).Select(g => g.Count() + " " + g.Key)));
+                    var counts = canvas.Children.GroupBy(c => c.GetType().Name).Select(g => g.Count() + " " + g.Key);
+                    Console.WriteLine("  holds " + (canvas.Children.Count == 0 ? "nothing" : string.Join(", ", counts)));
                     foreach (var image in canvas.Children.OfType<Image>())
                     {
                         Console.WriteLine("  Image at {0:0.#},{1:0.#} size {2}x{3} {4}", Canvas.GetLeft(image), Canvas.GetTop(image), image.ActualWidth, image.ActualHeight, (image.Source as BitmapImage)?.UriSource);
