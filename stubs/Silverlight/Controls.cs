@@ -25,13 +25,6 @@ namespace System.Windows.Controls
             base.InsertItem(index, item);
         }
 
-        protected override void SetItem(int index, UIElement item)
-        {
-            this[index].Parent = null;
-            item.Parent = this.Owner;
-            base.SetItem(index, item);
-        }
-
         protected override void RemoveItem(int index)
         {
             this[index].Parent = null;
