@@ -108,8 +108,9 @@ namespace SpaceGame.Sprites
 
             double distance = MathUtils.CalculateDistance(this.X, this.Y, this.Target.X, this.Target.Y);
 
-            // Closer than the minimum distance, the ship breaks off and strafes.
-            this.Attacking = (distance > MinimumDistanceFromTarget);
+            // Closer than the minimum distance, the ship breaks off and strafes until it is past
+            // the maximum distance again.
+            this.Attacking = (distance > (this.Attacking ? MinimumDistanceFromTarget : MaximumDistanceFromTarget));
             if (this.Attacking)
             {
                 this.MoveToDestination(this.Target.X, this.Target.Y);

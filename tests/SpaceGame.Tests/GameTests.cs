@@ -339,6 +339,11 @@ namespace SpaceGame.Tests
             Assert.True(MathUtils.CalculateDistance(enemy.DestinationX, enemy.DestinationY, Player.X, Player.Y) >= 350);
             Assert.NotEmpty(shots);
             Assert.True(shots.Count <= 5 * (DateTime.Now - attackStart).TotalSeconds + 1);
+
+            // Back past the minimum distance it keeps retreating.
+            RunUntil(() => MathUtils.CalculateDistance(enemy.X, enemy.Y, Player.X, Player.Y) > 300, 4);
+            Game.Frame();
+            Assert.True(MathUtils.CalculateDistance(enemy.DestinationX, enemy.DestinationY, Player.X, Player.Y) >= 350);
         }
 
         [Fact]
