@@ -43,7 +43,7 @@ namespace SpaceGame
         /// When toX equals originX, tan divides by zero and becomes Infinity, giving atan 90. Equal
         /// points give NaN.
         /// </summary>
-        public static double FindAngleToPositing(double originX, double originY, double toX, double toY)
+        public static double FindAngleToPosition(double originX, double originY, double toX, double toY)
         {
             var tan = Math.Abs(originY - toY) / Math.Abs(originX - toX);
 

@@ -132,7 +132,7 @@ namespace SpaceGame.Sprites
                 }
                 else
                 {
-                    var calculatedAngle = MathUtils.FindAngleToPositing(this.X, this.Y, this.DestinationX, this.DestinationY);
+                    var calculatedAngle = MathUtils.FindAngleToPosition(this.X, this.Y, this.DestinationX, this.DestinationY);
 
                     // The target angle is shifted by 360 when that shortens the turn. For example,
                     // with Angle 350 and a target of 10, the target becomes 370 and the ship turns

@@ -98,7 +98,7 @@ namespace SpaceGame.Sprites
 
         /// <summary>
         /// Points the star away from the canvas centre so ThreeDee stars fly outwards. This is the
-        /// inverse of the FindAngleToPositing quadrant logic, using the centre as origin.
+        /// inverse of the FindAngleToPosition quadrant logic, using the centre as origin.
         /// </summary>
         private void CalculateAngleBasedOnCenter()
         {

@@ -137,7 +137,7 @@ namespace SpaceGame.Sprites
         {
             // Make sure we're coming in at an offset from the normal angle away
             // from the main ship.
-            double angleToTarget = MathUtils.FindAngleToPositing(this.X, this.Y, this.Target.X, this.Target.Y);
+            double angleToTarget = MathUtils.FindAngleToPosition(this.X, this.Y, this.Target.X, this.Target.Y);
 
             // Example: with the target at 90 degrees, the retreat angle falls between 315 and 405
             // before wrapping, so it stays 135 to 45 degrees away from the target's direction.

@@ -30,9 +30,9 @@ namespace SpaceGame.Tests
         [InlineData(-10, -10, 135)]
         [InlineData(-10, 10, 225)]
         [InlineData(10, 10, 315)]
-        public void FindAngleToPositingCoversTheFourQuadrants(double toX, double toY, double angle)
+        public void FindAngleToPositionCoversTheFourQuadrants(double toX, double toY, double angle)
         {
-            Assert.Equal(angle, MathUtils.FindAngleToPositing(0, 0, toX, toY), 6);
+            Assert.Equal(angle, MathUtils.FindAngleToPosition(0, 0, toX, toY), 6);
         }
 
         [Fact]
