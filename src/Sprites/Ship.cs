@@ -24,7 +24,7 @@ namespace SpaceGame.Sprites
                 new VisualState[] {
                     new VisualState {
                         DrawState = SpriteDrawState.Normal,
-                        Provider = SpriteFactory.GetStaticProivder(imageKey)
+                        Provider = SpriteFactory.GetStaticProvider(imageKey)
                     },
                     new VisualState
                     {

@@ -62,7 +62,7 @@ namespace SpaceGame.Sprites
                                                               ImageSourceCache.GetImageSource("JumpIn8") });
         }
 
-        public static VisualProvider GetStaticProivder(string key)
+        public static VisualProvider GetStaticProvider(string key)
         {
             // A single frame with a first argument of 0, used for a still image.
             return new VisualProvider(0, new ImageSource[] { ImageSourceCache.GetImageSource(key) });
