@@ -6,7 +6,7 @@ namespace SpaceGame
     public static class MathUtils
     {
         /// <summary>
-        /// This matches the tolerance used by the two-argument Sprite.MoveToDestination.
+        /// The tolerance used by the two-argument Sprite.MoveToDestination.
         /// </summary>
         public const double DefaultDestinationTolerance = 10;
         public static Random Random = new Random();

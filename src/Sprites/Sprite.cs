@@ -180,7 +180,7 @@ namespace SpaceGame.Sprites
 
         public void MoveToDestination(double x, double y)
         {
-            this.MoveToDestination(x, y, 10);
+            this.MoveToDestination(x, y, MathUtils.DefaultDestinationTolerance);
         }
 
         public void MoveToDestination(double x, double y, double tolerance)
