@@ -41,7 +41,7 @@ namespace SpaceGame.Sprites
             // speed is 0 to 19. It sets the velocity to 5 to 195 px/s and also picks the brush
             // index.
             var speed = StarRandom.Next(0, 20);
-            this.VelocityInPixelsPerSecond = ((double)speed * 10) + 5;
+            this.VelocityInPixelsPerSecond = (speed * 10) + 5;
 
             switch (this.Movement)
             {
@@ -115,22 +115,22 @@ namespace SpaceGame.Sprites
             {
                 if (Y < toY)
                 {
-                    this.Angle = MathUtils.RadiansToDegrees(Math.Atan((double)(opp) / (adj)));
+                    this.Angle = MathUtils.RadiansToDegrees(Math.Atan(opp / adj));
                 }
                 else
                 {
-                    this.Angle = 360 - MathUtils.RadiansToDegrees(Math.Atan((double)(opp) / (adj)));
+                    this.Angle = 360 - MathUtils.RadiansToDegrees(Math.Atan(opp / adj));
                 }
             }
             else
             {
                 if (Y < toY)
                 {
-                    this.Angle = 180 - MathUtils.RadiansToDegrees(Math.Atan((double)(opp) / (adj)));
+                    this.Angle = 180 - MathUtils.RadiansToDegrees(Math.Atan(opp / adj));
                 }
                 else
                 {
-                    this.Angle = 180 + MathUtils.RadiansToDegrees(Math.Atan((double)(opp) / (adj)));
+                    this.Angle = 180 + MathUtils.RadiansToDegrees(Math.Atan(opp / adj));
                 }
             }   
         }
