@@ -108,8 +108,7 @@ namespace SpaceGame
             SpriteFactory.BuildStars(200);
 
             // Build up all the levels in the form of Level Info objects.
-            LevelFactory itLevelFactory = new LevelFactory();
-            this.AllLevels = itLevelFactory.BuildLevels();
+            this.AllLevels = new LevelFactory().BuildLevels();
 
             // Set the level index to zero and make sure "current level"
             // is initialized to the first level.
