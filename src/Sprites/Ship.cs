@@ -120,17 +120,17 @@ namespace SpaceGame.Sprites
         {
             this.TimeLastBulletWasFired = DateTime.Now;
 
-            Sprite itNewBullet = this.BuildBullet();
+            Sprite newBullet = this.BuildBullet();
 
-            itNewBullet.VelocityInPixelsPerSecond = this.BulletVelocity * this.Boost;
-            itNewBullet.Angle = this.Angle;
+            newBullet.VelocityInPixelsPerSecond = this.BulletVelocity * this.Boost;
+            newBullet.Angle = this.Angle;
 
             // Puts the bullet's centre at the ship's centre, shifted half the ship's width along
             // the facing angle. Y is subtracted because screen Y grows downward.
-            itNewBullet.X = this.X + this.Width / 2
-                + Math.Cos(MathUtils.DegreesToRadians(this.Angle)) * (this.Width / 2) - itNewBullet.Width / 2;
-            itNewBullet.Y = this.Y + this.Height / 2
-                - Math.Sin(MathUtils.DegreesToRadians(this.Angle)) * (this.Width / 2) - itNewBullet.Width / 2;
+            newBullet.X = this.X + this.Width / 2
+                + Math.Cos(MathUtils.DegreesToRadians(this.Angle)) * (this.Width / 2) - newBullet.Width / 2;
+            newBullet.Y = this.Y + this.Height / 2
+                - Math.Sin(MathUtils.DegreesToRadians(this.Angle)) * (this.Width / 2) - newBullet.Width / 2;
         }
 
         // Create the type of bullet this Sprite type creates.

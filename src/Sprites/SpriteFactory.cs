@@ -43,9 +43,9 @@ namespace SpaceGame.Sprites
         public static void CreateRandomEnemy(double x, double y, Sprite target)
         {
             // The ship adds itself to the game in its constructor, so nothing is returned.
-            Ship toReturn = new StrafingShip(target);
-            toReturn.X = x;
-            toReturn.Y = y;
+            Ship enemy = new StrafingShip(target);
+            enemy.X = x;
+            enemy.Y = y;
         }
 
 
